@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour.
+/// </summary>
+public class TitleBehaviour : MonoBehaviour {
+
+
+	
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}
