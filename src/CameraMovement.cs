@@ -98,12 +98,13 @@ public class CameraMovement : MonoBehaviour {
 	/// </summary>
 	void Zoom(float value){
 		float distance = maxZoom - minZoom;
-		float zoom = Mathf.Clamp(tkCamera.ZoomFactor + value, minZoom, maxZoom);
+		float wantedZoom = tkCamera.ZoomFactor + value;
+		float zoom = Mathf.Clamp(wantedZoom, minZoom, maxZoom);
 		
 		tkCamera.ZoomFactor = zoom;
 		
-		// zoom-(zoom+value) equals -value, so this holds for any negative step, clamped or not.
-		float veryfyIfAfterZoomValuewastruncated = zoom-(zoom+value);
+		// Positive only when a zoom-out was stopped at minZoom.
+		float veryfyIfAfterZoomValuewastruncated = zoom-wantedZoom;
 		if(veryfyIfAfterZoomValuewastruncated > 0){
 			MoveToZero((zoom-minZoom)/distance);
 		}
@@ -175,17 +176,19 @@ public class CameraMovement : MonoBehaviour {
 		
 		float deltaX=0;
 		float deltaY=0;
-		// Middle-drag pans from the last recorded mouse position. That position updates only while
-		// the button is held, so the first frame of a new drag can jump.
+		// Middle-drag pans from the last recorded mouse position, which a new drag starts from the
+		// point where the button went down.
+		if(Input.GetMouseButtonDown(2)){
+			lastMouseInput = Input.mousePosition;
+		}
 		if(Input.GetMouseButton(2)){
 			deltaX -= (lastMouseInput.x-Input.mousePosition.x) * moveSpeed * 0.01f;
 			deltaY -= (lastMouseInput.y-Input.mousePosition.y) * moveSpeed * 0.01f;
 			lastMouseInput = Input.mousePosition;
-			Move(deltaX, deltaY);
 		}
 		
-		// Arrow keys move at moveSpeed units per second and add to any middle-drag delta, which
-		// Move then applies a second time.
+		// Arrow keys move at moveSpeed units per second and add to any middle-drag delta; Move
+		// applies the sum once.
 		if(Input.GetKey(KeyCode.LeftArrow)){
 			deltaX -= moveSpeed * Time.deltaTime;
 		}

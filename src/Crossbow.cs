@@ -131,9 +131,9 @@ public class Crossbow : Tower
 							}
 							
 							secondTimer -= rateOfFire;
-							GameObject go = Spawner.Spawn("WoodenDagger", attackPoint1.position, Quaternion.identity);
+							GameObject go = Spawner.Spawn("WoodenDagger", attackPoint2.position, Quaternion.identity);
 							WoodenDagger w = go.GetComponent<WoodenDagger>();
-							w.Init(attackPoint1.position, secondEnemyAttacking.attackToPoint, 4f, DoDamageOnSecondEnemy);
+							w.Init(attackPoint2.position, secondEnemyAttacking.attackToPoint, 4f, DoDamageOnSecondEnemy);
 							SetSprite(archer2, secondEnemyAttacking.attackToPoint);
 						}
 		}

@@ -268,8 +268,6 @@ public class Enemy : MonoBehaviour {
 		towersAttacking.Clear();
 		soldiersAttacking.Clear();
 
-		// Arrival also pays killReward, the same as a kill.
-		GameManager.instance.Coins += killReward;
 		//reduce player hearts
 		GameManager.instance.Hearts -= castleDamage;
 
@@ -486,10 +484,8 @@ public class Enemy : MonoBehaviour {
 	protected void PlayClip(AudioClip clip) {
 
 		audio.clip = clip;
-		// Loop is set on but never set back off, so a later clip played on this source can also
-		// loop.
-		if (clip == attackClip)
-			audio.loop = true;
+		// Only the attack clip loops.
+		audio.loop = clip == attackClip;
 		if (!SoundManager.instance.SoundMuted) 
 			audio.Play();
 

@@ -179,7 +179,7 @@ public class GUIManager : MonoBehaviour {
 	
 	/// <summary>
 	/// Only islands 1 and 2 build a message; for any other island the image and text stay empty.
-	/// Island 2 prefixes "1" to the level number, so its level 3 is shared as level 13.
+	/// Island 2's levels are shared as levels 11 to 20.
 	/// </summary>
 	void Button_ShareOnFacebook() {
 		SoundManager.instance.PlaySound("Button Click 1");
@@ -190,8 +190,8 @@ public class GUIManager : MonoBehaviour {
 			scoreToFacebook  = "I just conquered Level " + LevelManager.instance.levelPlayingNumber;
 		}
 		else if ( LevelManager.instance.islandPlayingNumber == 2 ){
-			imageName = "http://www.share-images.example/s/share-facebook_Level-1" + LevelManager.instance.levelPlayingNumber + ".png";
-			scoreToFacebook  = "I just conquered Level 1" + LevelManager.instance.levelPlayingNumber;
+			imageName = "http://www.share-images.example/s/share-facebook_Level-" + (LevelManager.instance.levelPlayingNumber + 10) + ".png";
+			scoreToFacebook  = "I just conquered Level " + (LevelManager.instance.levelPlayingNumber + 10);
 		}
 		SocialNetworking.instance.ShareOnFacebook("http://www.publisher.example", "Defend your dwelling!", imageName, scoreToFacebook);
 	}

@@ -279,7 +279,7 @@ public class Neighbor : Soldier {
 			tkAnimation.Stop();
 		}
 		else if (tkAnimation.IsPlaying("Attack Right")) {
-			tkAnimation.Play("Left");
+			tkAnimation.Play("Right");
 			tkAnimation.Stop();
 		}
 		

@@ -77,11 +77,11 @@ public class RuleBookTowerItem : MonoBehaviour
         {
             this.myData = JsonDataManager.instance.GetTowerData(this.realName);
             
-            // Only ProtectorGun shows a health value, taken from soldier attack times the upgrade
+            // Only ProtectorGun shows a health value, taken from soldier health times the upgrade
             // modifier; other towers show 0.
             if (this.realName == "ProtectorGun")
             {
-                this.heart = JsonDataManager.instance.GetSoldierData.attack * this.myData.upgrades[this.updateLevel].modifier;
+                this.heart = JsonDataManager.instance.GetSoldierData.health * this.myData.upgrades[this.updateLevel].modifier;
             }
             else
             {

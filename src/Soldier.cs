@@ -327,13 +327,9 @@ public class Soldier : MonoBehaviour {
 	public virtual bool AttackingSameEnemy() {
 		bool value = false;
 		
-		// The result reflects only the last soldier in the list, since each iteration overwrites
-		// value.
 		for(int i = 0; i < othersSoldiers.Count; i++) {
 			if(enemyAttacking == othersSoldiers[i].enemyAttacking && othersSoldiers[i].state == State.Attack) {
 				value = true;
-			} else {
-				value = false;
 			}
 		}
 		
@@ -534,10 +530,8 @@ public class Soldier : MonoBehaviour {
 	
 	protected void PlayClip(AudioClip clip) {
 		audio.clip = clip;
-		// Only the attack sound loops; loop is never reset here.
-		if(clip == attackClip) {
-			audio.loop = true;
-		}
+		// Only the attack sound loops.
+		audio.loop = clip == attackClip;
 		if(!SoundManager.instance.SoundMuted)
 			audio.Play();
 	}

@@ -20,10 +20,8 @@ public class Sunburn : MonoBehaviour {
 	private Vector3 tmpVector;
 	
 	public void Init () {
-		// Plain assignment replaces every existing Pause and Resume handler rather than adding to
-		// them.
-		GameManager.Pause = Pause;
-		GameManager.Resume = Resume;
+		GameManager.Pause += Pause;
+		GameManager.Resume += Resume;
 		
 		GameManager.Updates += SunBurnUpdate;
 		tkAnimation = GetComponentInChildren<tk2dSpriteAnimator>();
@@ -94,6 +92,8 @@ public class Sunburn : MonoBehaviour {
 			if(releaseTimer > releaseTime) {
 				// Unsubscribing before destroy keeps Updates from calling a destroyed object.
 				GameManager.Updates -= SunBurnUpdate;
+				GameManager.Pause -= Pause;
+				GameManager.Resume -= Resume;
 				Spawner.Destroy(gameObject);
 			}
 		}

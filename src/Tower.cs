@@ -330,7 +330,7 @@ public class Tower : MonoBehaviour
 			
 						e = colliders [j].GetComponent<Enemy> ();
 				
-					} else 
+					} else if (colliders [j].GetComponent<Enemy> ().node.id == e.node.id)
 					{
 			
 						Vector3 ePos = colliders [j].transform.position;
@@ -340,7 +340,7 @@ public class Tower : MonoBehaviour
 						Vector3 eNxtP = e.node.relations [0].transform.position;
 						float d = Vector3.Distance (eNxtPos, eNxtP);
 			
-						if (d < ed) {
+						if (ed < d) {
 				
 							e = colliders [j].GetComponent<Enemy> ();
 				
@@ -469,11 +469,11 @@ public class Tower : MonoBehaviour
 	{
 		string s = string.Empty;
 		
-		if (x < 0.3f) 
+		if (x < -0.3f) 
 		{
 		
 			s = " Left";
-		}else if(x < -0.3f)
+		}else if(x > 0.3f)
 		{
 			s = " Right";
 		}

@@ -49,9 +49,8 @@ public class WavesManager : MonoBehaviour
             WaveData waveData = new WaveData();
 
             int lastEntry = 0;
-            // The count is read from the entry at index subWaveCount instead of from the wave
-            // array, so how many entries are read depends on each entry's field count.
-            for (int subWaveCount = 0; subWaveCount < rawData[siffcultStr]["waves"][waveCount][subWaveCount].Count - 1; subWaveCount++)
+            // Every entry but the wave's final {timeToNextWave} one is a sub-wave.
+            for (int subWaveCount = 0; subWaveCount < rawData[siffcultStr]["waves"][waveCount].Count - 1; subWaveCount++)
             {
                 WaveData.SubWaveData subWaveData = new WaveData.SubWaveData();
 
