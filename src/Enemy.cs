@@ -323,6 +323,10 @@ public class Enemy : MonoBehaviour {
 		if (soldiersAttacking.Count > 0)
 			soldiersAttacking.Remove(soldier);
 
+		// A dying enemy keeps its state, so it still reaches Die.
+		if (!CheckIfAlive())
+			return;
+
 		// Forces Walk even if other soldiers are still listed; EnemyUpdate moves it back to
 		// UnderAttack on the next frame.
 		state = State.Walk;
@@ -332,6 +336,8 @@ public class Enemy : MonoBehaviour {
 
 	//called by the others soldier attacking at the same enemy
 	public void WaitForOpponent() {
+		if (!CheckIfAlive())
+			return;
 		state = State.WaitForOpponent;
 
 		if (tkAnimation != null)
