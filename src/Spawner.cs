@@ -212,6 +212,7 @@ public class Spawner : MonoBehaviour
 			
 			if (obj.activeSelf) 
 			{
+				obj = objects[cacheIndex];
 				Debug.LogWarning("Spawn of " + prefab.name + " exceeds cache size of " + cacheSize + "! Creating new one.", obj);
 				Spawner.Destroy(obj);
 			}
