@@ -62,11 +62,6 @@ public class GameManager : MonoBehaviour {
 		Time.timeScale = 1;
 	}
 	
-	void OnLevelWasLoaded(int level){
-		paused = false;
-		Time.timeScale = 1;
-	}
-	
 	void OnDestroy(){
 		if (instance == this){
 			instance = null;

@@ -73,9 +73,7 @@ public class RuleBookManager : MonoBehaviour {
 	}
 	
 	void Button_CloseRuleBook(){
-		if (SoundManager.instance != null){
-			SoundManager.instance.PlaySound("Button Click 1");
-		}
+		SoundManager.instance.PlaySound("Button Click 1");
 		ruleBookParent.SetActive(false);
 	}
 }
