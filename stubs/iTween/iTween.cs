@@ -26,30 +26,26 @@ public class iTween : MonoBehaviour {
 
 	public static void MoveTo(GameObject target, Hashtable args) {
 		iTween tween = Launch(target, args, Kind.Move);
-		Vector3 current = tween.isLocal ? target.transform.localPosition : target.transform.position;
-		Vector3 end = args["position"] is Vector3 ? (Vector3)args["position"] : current;
-		if (args["x"] != null)
-			end.x = ToFloat(args["x"]);
-		if (args["y"] != null)
-			end.y = ToFloat(args["y"]);
-		if (args["z"] != null)
-			end.z = ToFloat(args["z"]);
-		tween.from = current;
-		tween.to = end;
+		tween.from = tween.isLocal ? target.transform.localPosition : target.transform.position;
+		tween.to = End(args, "position", tween.from);
 	}
 
 	public static void ScaleTo(GameObject target, Hashtable args) {
 		iTween tween = Launch(target, args, Kind.Scale);
-		Vector3 current = target.transform.localScale;
-		Vector3 end = args["scale"] is Vector3 ? (Vector3)args["scale"] : current;
+		tween.from = target.transform.localScale;
+		tween.to = End(args, "scale", tween.from);
+	}
+
+	// The whole target under key, or the current value with any of x, y, z given.
+	static Vector3 End(Hashtable args, string key, Vector3 current) {
+		Vector3 end = args[key] is Vector3 ? (Vector3)args[key] : current;
 		if (args["x"] != null)
 			end.x = ToFloat(args["x"]);
 		if (args["y"] != null)
 			end.y = ToFloat(args["y"]);
 		if (args["z"] != null)
 			end.z = ToFloat(args["z"]);
-		tween.from = current;
-		tween.to = end;
+		return end;
 	}
 
 	// Nothing is drawn, so a fade only waits out its time.
