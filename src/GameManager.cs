@@ -62,10 +62,18 @@ public class GameManager : MonoBehaviour {
 		Time.timeScale = 1;
 	}
 	
+	/// <summary>
+	/// The level's handlers go with its scene, so none of them runs in the next one.
+	/// </summary>
 	void OnDestroy(){
 		if (instance == this){
 			instance = null;
 		}
+		Updates = null;
+		LateUpdates = null;
+		Pause = null;
+		Resume = null;
+		GUIManager.HideGUI = null;
 	}
 	
 	void Update(){

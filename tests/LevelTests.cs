@@ -65,6 +65,32 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
+	public void A_level_left_by_its_win_screen_takes_its_handlers_along()
+	{
+		PlayLevel(1);
+		Build("Spot1", "ProtectorGun");
+		Build("Spot2", "Crossbow");
+		Build("Spot3", "Crossbow");
+		Assert.True(Player.Click("Start"));
+		Assert.True(Until(() => Named("WinScreen").activeSelf, 100f));
+		Assert.NotNull(Find<Soldier>());
+		Assert.True(Player.Click("WinClose"));
+		Player.Wait(1f);
+		Assert.True(Player.Click("Level2"));
+		Assert.True(Player.Click("Easy"));
+		Player.Wait(1f);
+		Build("Spot1", "Crossbow");
+		Build("Spot2", "Crossbow");
+		Build("Spot3", "Crossbow");
+		Assert.True(Player.Click("Start"));
+		Player.Wait(5f);
+		Assert.True(Player.Click("Pause"));
+		Assert.True(Named("PauseGUI").activeSelf);
+		Assert.True(Player.Click("Resume"));
+		Assert.True(Until(() => Named("WinScreen").activeSelf, 100f));
+	}
+
+	[Fact]
 	public void A_spot_menu_offers_the_level_towers_it_can_pay_and_builds_on_the_second_click()
 	{
 		PlayLevel(1);
