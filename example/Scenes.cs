@@ -222,7 +222,7 @@ public static class Scenes
 		shop.sunBurnUIItem = items[1].GetComponent<tk2dUIItem>();
 		shop.silverCoinsUIItem = items[2].GetComponent<tk2dUIItem>();
 		shop.neighborsUIItem = items[3].GetComponent<tk2dUIItem>();
-		shop.buyButtonUIItem = Make.Button("Buy", panel, 2f, -2.5f);
+		shop.buyButtonUIItem = Make.Button("Buy", description, 2f, -2.5f);
 		Make.Button("ShopBack", panel, -6f, 4f, root, "Shop_Back_Button");
 		Make.Button("BuyStars", panel, 5.5f, 3.5f, root, "Shop_BuyStars_Button");
 

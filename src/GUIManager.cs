@@ -179,7 +179,7 @@ public class GUIManager : MonoBehaviour {
 	
 	/// <summary>
 	/// Only islands 1 and 2 build a message; for any other island the image and text stay empty.
-	/// Island 2's levels are shared as levels 11 to 20.
+	/// Island 2's levels are shared as levels 11 to 20, here and in the tweet.
 	/// </summary>
 	void Button_ShareOnFacebook() {
 		SoundManager.instance.PlaySound("Button Click 1");
@@ -199,7 +199,7 @@ public class GUIManager : MonoBehaviour {
 	void Button_ShareTweet() {
 		SoundManager.instance.PlaySound("Button Click 1");
 		
-		SocialNetworking.instance.PostOnTwitter("I just conquered Level " + LevelManager.instance.levelPlayingNumber + " in Defend your dwelling!");
+		SocialNetworking.instance.PostOnTwitter("I just conquered Level " + (LevelManager.instance.levelPlayingNumber + (LevelManager.instance.islandPlayingNumber == 2 ? 10 : 0)) + " in Defend your dwelling!");
 	}
 	
 	

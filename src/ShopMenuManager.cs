@@ -83,11 +83,12 @@ public class ShopMenuManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears the toggle selection and shows the welcome panel so no item from an earlier visit
-    /// appears selected.
+    /// Clears the toggle selection and the selected item and shows the welcome panel so no item
+    /// from an earlier visit appears selected.
     /// </summary>
     public void OpenShopMenu()
     {
+        this.selectedShopItem = -1;
         this.shopParent.SetActive(true);
         this.starsQuantity.text = RecordsManager.instance.StarsAmount + string.Empty;
         this.shopToggleGroup.SelectedIndex = -1;

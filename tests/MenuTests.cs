@@ -81,6 +81,8 @@ public class MenuTests : GameTest
 		Assert.True(Player.Click("ShareFacebook"));
 		Assert.Contains("share-facebook_Level-20.png", Engine.OpenedUrls.Single());
 		Assert.EndsWith("description=I%20just%20conquered%20Level%2020", Engine.OpenedUrls.Single());
+		Assert.True(Player.Click("ShareTwitter"));
+		Assert.StartsWith("https://twitter.com/intent/tweet?text=I%20just%20conquered%20Level%2020%20in%20", Engine.OpenedUrls.Last());
 	}
 
 	[Fact]

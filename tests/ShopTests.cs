@@ -34,6 +34,11 @@ public class ShopTests : GameTest
 		Assert.Equal("Stars: 10 (colour #BD2D2D)", Stars());
 		Assert.True(Player.Click("ShopBack"));
 		Assert.Null(Player.Find("Buy"));
+		Assert.True(Player.Click("Shop"));
+		Player.Wait(0.1f);
+		Assert.Equal("Stars: 10 (colour #423A35)", Stars());
+		Assert.Null(Player.Find("Buy"));
+		Assert.True(Player.Click("ShopBack"));
 
 		Assert.True(Player.Click("Level1"));
 		Assert.True(Player.Click("Easy"));
@@ -42,7 +47,7 @@ public class ShopTests : GameTest
 		Assert.True(Player.Click("VisitShop"));
 		Player.Wait(0.5f);
 		Assert.Equal("LevelSelector", Application.loadedLevelName);
-		Assert.NotNull(Player.Find("Buy"));
+		Assert.NotNull(Player.Find("ShopBack"));
 		Assert.Equal(1, Records.GetShopItems[1]);
 	}
 
