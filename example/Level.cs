@@ -96,10 +96,19 @@ public static class Level
 		game.AddComponent<Camera>();
 		game.AddComponent<tk2DGameCameraReference>();
 		CameraMovement movement = game.AddComponent<CameraMovement>();
-		movement.lowerCenter = Make.Obj("LowerCenter", game, 0f, -5.5f, 10f).transform;
-		movement.upperCenter = Make.Obj("UpperCenter", game, 0f, 5.5f, 10f).transform;
-		movement.middleRight = Make.Obj("MiddleRight", game, 7.5f, 0f, 10f).transform;
-		movement.middleLeft = Make.Obj("MiddleLeft", game, -7.5f, 0f, 10f).transform;
+		movement.lowerCenter = Edge(game, tk2dCameraAnchor.Anchor.LowerCenter);
+		movement.upperCenter = Edge(game, tk2dCameraAnchor.Anchor.UpperCenter);
+		movement.middleRight = Edge(game, tk2dCameraAnchor.Anchor.MiddleRight);
+		movement.middleLeft = Edge(game, tk2dCameraAnchor.Anchor.MiddleLeft);
+	}
+
+	// A marker the anchor keeps on the game camera's view edge, on the map's plane.
+	static Transform Edge(GameObject camera, tk2dCameraAnchor.Anchor point)
+	{
+		tk2dCameraAnchor anchor = Make.Obj(point.ToString(), camera, 0f, 0f, 10f).AddComponent<tk2dCameraAnchor>();
+		anchor.AnchorPoint = point;
+		anchor.AnchorCamera = camera.GetComponent<Camera>();
+		return anchor.transform;
 	}
 
 	static Spawner.ObjectCache Cache(string name, int size)
@@ -172,7 +181,7 @@ public static class Level
 		Make.Button("VisitShop", lose, 2f, -1f, root, "Button_LoseScreen_VisitShop");
 
 		GameObject anchor = Make.Obj("HudAnchor", root, -6.5f, 5f);
-		anchor.AddComponent<tk2dCameraAnchor>();
+		anchor.AddComponent<tk2dCameraAnchor>().AnchorCamera = GameObject.Find("GUICamera").GetComponent<Camera>();
 		anchor.AddComponent<DisableAnchorOnEnable>();
 		Make.Layer(root, Constants.Layers.GUI_LAYER);
 		return gui;

@@ -8,6 +8,16 @@ public class WorldTests : GameTest
 
 	static float Zoom { get { return Named("GameCamera").GetComponent<tk2dCamera>().ZoomFactor; } }
 
+	// The view's upper right corner; the background spans x -12 to 12, y -8 to 8.
+	static Vector2 ViewCorner
+	{
+		get
+		{
+			Camera view = Named("GameCamera").GetComponent<Camera>();
+			return new Vector2(Cam.position.x + view.orthographicSize * view.aspect, Cam.position.y + view.orthographicSize);
+		}
+	}
+
 	static string Music()
 	{
 		return string.Join(", ", SoundManager.instance.GetComponents<AudioSource>()
@@ -22,19 +32,26 @@ public class WorldTests : GameTest
 		Player.Key("RightArrow", 1f);
 		Assert.Equal(1f, Cam.position.x, 1);
 		Player.Key("RightArrow", 10f);
-		Assert.InRange(Cam.position.x, 4.3f, 4.5f);
+		Assert.InRange(ViewCorner.x, 11.96f, 12f);
 		float edge = Cam.position.x;
 		Player.Drag(500f, 400f, 400f, 300f);
 		Assert.Equal(edge - 1f, Cam.position.x, 2);
 		Assert.Equal(-1f, Cam.position.y, 2);
-		Player.Touch(400f, 400f, 400f, 500f);
-		Assert.Equal(-2f, Cam.position.y, 2);
+		Player.Touch(400f, 400f, 400f, 300f);
+		Assert.Equal(0f, Cam.position.y, 2);
 		Player.Scroll(1f);
 		Assert.Equal(0.86f, Zoom, 3);
 		Player.Pinch(100f);
 		Assert.Equal(1.06f, Zoom, 2);
 		Player.Pinch(-100f);
 		Assert.Equal(0.86f, Zoom, 2);
+		Player.Scroll(20f);
+		Assert.Equal(1.35f, Zoom, 3);
+		Player.Key("RightArrow", 20f);
+		Player.Key("UpArrow", 20f);
+		Assert.InRange(ViewCorner.x, 11.96f, 12f);
+		Assert.InRange(ViewCorner.y, 7.96f, 8f);
+		Assert.True(Cam.position.x > edge + 3f);
 	}
 
 	[Fact]

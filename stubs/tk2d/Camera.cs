@@ -16,7 +16,21 @@ public class tk2dCamera : MonoBehaviour {
 	}
 }
 
+// While enabled, puts its object each frame on a point of its camera's view: a corner, or the middle of an edge.
 public class tk2dCameraAnchor : MonoBehaviour {
+	public enum Anchor { UpperLeft, UpperCenter, MiddleLeft, MiddleRight, LowerCenter }
+
+	public Anchor AnchorPoint = Anchor.UpperLeft;
+	public Camera AnchorCamera;
+
+	void Update() {
+		float height = AnchorCamera.orthographicSize;
+		float width = height * AnchorCamera.aspect;
+		float x = AnchorPoint == Anchor.MiddleRight ? width : AnchorPoint == Anchor.UpperLeft || AnchorPoint == Anchor.MiddleLeft ? -width : 0f;
+		float y = AnchorPoint == Anchor.UpperLeft || AnchorPoint == Anchor.UpperCenter ? height : AnchorPoint == Anchor.LowerCenter ? -height : 0f;
+		Vector3 view = AnchorCamera.transform.position;
+		transform.position = new Vector3(view.x + x, view.y + y, transform.position.z);
+	}
 }
 
 public class tk2dCameraResolutionOverride {
