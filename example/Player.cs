@@ -11,8 +11,12 @@ public static class Player
 {
 	public const float Step = 1f / 30f;
 
-	// A fresh start: everything the engine and the plugins keep is forgotten, then "Splash" loads.
-	public static void Boot(int seed = 1)
+	// Where the start keeps the saved preferences, in the directory it runs from.
+	public const string PrefsFile = "player-prefs.txt";
+
+	// A fresh start: everything the engine and the plugins keep is forgotten, the preferences saved in
+	// prefsFile (if one is named) are read back, then "Splash" loads.
+	public static void Boot(int seed = 1, string prefsFile = null)
 	{
 		Engine.Reset();
 		GameManager.Updates = null;
@@ -27,6 +31,7 @@ public static class Player
 		seen.Clear();
 		UnityEngine.Random.seed = seed;
 		Scenes.Register();
+		Engine.KeepPrefs(prefsFile);
 		Load("Splash");
 	}
 

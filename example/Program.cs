@@ -1,4 +1,4 @@
-// The start: loads "Splash", then plays the commands read from standard input, one a line.
+// The start: reads the saved preferences and loads "Splash", then plays the commands read from standard input, one a line.
 using System;
 using System.Globalization;
 
@@ -8,7 +8,7 @@ internal static class Program
 
 	static int Main(string[] args)
 	{
-		Player.Boot();
+		Player.Boot(prefsFile: Player.PrefsFile);
 		string line;
 		while ((line = Console.In.ReadLine()) != null)
 		{
@@ -27,6 +27,8 @@ internal static class Program
 				Console.Out.WriteLine("Error: " + e.GetType().Name + ": " + e.Message + Where(e));
 			}
 		}
+		// The engine saves the preferences when the game quits.
+		UnityEngine.PlayerPrefs.Save();
 		return 0;
 	}
 

@@ -117,11 +117,18 @@ namespace UnityEngine
 			dirty = false;
 			Time.Reset();
 			PlayerPrefs.DeleteAll();
+			PlayerPrefs.Keep(null);
 			Input.ResetInputAxes();
 			LoadedScenes.Clear();
 			OpenedUrls.Clear();
 			loadedLevel = 0;
 			loadedLevelName = "";
+		}
+
+		// PlayerPrefs are read from this file now and written to it by each Save.
+		public static void KeepPrefs(string file)
+		{
+			PlayerPrefs.Keep(file);
 		}
 
 		public static void AddScene(string name, Action build)
