@@ -222,7 +222,7 @@ public static class Level
 	{
 		GameObject windmill = Make.Obj("Windmill", null, -6.5f, 4.5f);
 		BackgroundAssetController prop = windmill.AddComponent<BackgroundAssetController>();
-		prop.tkAnimation = Make.Animator(windmill, 32, "Windmill Turn");
+		prop.tkAnimation = Make.Once(windmill, 32, "Windmill Turn");
 		prop.useRandomPlayTime = true;
 		prop.startWithRandomFrame = true;
 		Make.Sprite("Tree", null, 6.5f, 3f, "Tree").gameObject.AddComponent<ParallaxsSetter>();

@@ -62,6 +62,14 @@ public static class Make
 		return bar;
 	}
 
+	// A clip the game replays on a timer: it plays once, then waits for the next Play().
+	public static tk2dSpriteAnimator Once(GameObject g, int frames, string clip)
+	{
+		tk2dSpriteAnimator animator = g.AddComponent<tk2dSpriteAnimator>();
+		animator.AddClip(clip, frames, 8f, false);
+		return animator;
+	}
+
 	// Clips of the given frame count at 8 fps; the first is the one Play() starts.
 	public static tk2dSpriteAnimator Animator(GameObject g, int frames, params string[] clips)
 	{

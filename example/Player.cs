@@ -197,7 +197,8 @@ public static class Player
 		{
 			for (int i = 1; i <= 10; i++)
 			{
-				Vector2 offset = new Vector2(100f, 0f) + step * i;
+				// Each finger starts far enough from the centre that a pinch-in ends 100 px from it, never past it.
+				Vector2 offset = new Vector2(100f + Math.Max(0f, -d / 2f), 0f) + step * i;
 				Input.SetTouches(Finger(0, centre + offset, step, TouchPhase.Moved), Finger(1, centre - offset, -step, TouchPhase.Moved));
 				Engine.Frame(Step);
 			}
@@ -253,6 +254,13 @@ public static class Player
 		int enemies = all.Count(g => g.GetComponent<Enemy>() != null);
 		if (enemies > 0)
 			s.AppendLine("Enemies on the map: " + enemies);
+		string map = string.Join(", ", all.Select(Unit).Where(u => u != null).Concat(new[] { typeof(WoodenDagger), typeof(FireBall), typeof(Lightning) }
+			.Select(kind => kind.Name + " x" + all.Count(g => g.GetComponent(kind) != null)).Where(k => !k.EndsWith(" x0"))));
+		if (map.Length > 0)
+			s.AppendLine("On the map: " + map);
+		string scenery = string.Join(", ", all.Select(Scenery).Where(p => p != null));
+		if (scenery.Length > 0)
+			s.AppendLine("Scenery: " + scenery);
 		s.AppendLine(Sound());
 		if (tkCameraSettingsLoader.instance != null)
 			s.AppendLine("Camera settings: " + string.Join(", ", tkCameraSettingsLoader.instance.Overrides.Select(o => o.name))
@@ -263,14 +271,58 @@ public static class Player
 		return s.ToString();
 	}
 
+	// An enemy, soldier or neighbor with its health, a rally flag or a sunburn, and where it is.
+	static string Unit(GameObject g)
+	{
+		Enemy enemy = g.GetComponent<Enemy>();
+		Soldier soldier = g.GetComponent<Soldier>();
+		ProtectorGun tower = g.GetComponent<ProtectorGun>();
+		string unit = enemy != null ? Name(g) + " " + Num(enemy.health) : soldier != null ? Name(g) + " " + Num(soldier.health)
+			: g.GetComponent<Sunburn>() != null ? "Sunburn" : null;
+		if (tower != null)
+			return "rally flag at " + At(tower.attackFlag.transform.position);
+		return unit == null ? null : unit + " at " + At(g.transform.position);
+	}
+
+	// The main menu's title and skull and the background props: the clip and frame playing, a prop's depth.
+	static string Scenery(GameObject g)
+	{
+		MainMenuGUIManager menu = g.GetComponent<MainMenuGUIManager>();
+		BackgroundAssetController prop = g.GetComponent<BackgroundAssetController>();
+		if (menu != null)
+			return "Title " + Clip(menu.gameTitleAnimator) + ", Skull " + Clip(menu.skullAnimator);
+		if (prop == null && g.GetComponent<ParallaxsSetter>() == null)
+			return null;
+		return Name(g) + (prop != null ? " " + Clip(prop.tkAnimation) : "") + " z " + Num(g.transform.position.z);
+	}
+
+	static string Clip(tk2dSpriteAnimator animator)
+	{
+		return animator.Playing ? "[" + animator.CurrentClip.name + " frame " + animator.CurrentFrame + "]" : "[still]";
+	}
+
+	static string At(Vector3 p)
+	{
+		return Tenth(p.x) + " " + Tenth(p.y);
+	}
+
+	// Adding 0 turns a rounded -0 into 0.
+	static string Tenth(float value)
+	{
+		return (Math.Round(value, 1) + 0.0).ToString(CultureInfo.InvariantCulture);
+	}
+
 	static string Sound()
 	{
 		if (SoundManager.instance == null)
 			return "Music: no sound manager";
 		string[] playing = SoundManager.instance.GetComponents<AudioSource>()
 			.Where(a => a.isPlaying && a.clip != null && Scenes.Musics.Contains(a.clip.name)).Select(a => a.clip.name).ToArray();
+		string[] sounds = SoundManager.instance.GetComponents<AudioSource>()
+			.Where(a => a.isPlaying && a.clip != null && !Scenes.Musics.Contains(a.clip.name)).Select(a => a.clip.name).ToArray();
 		return "Music: " + (playing.Length > 0 ? string.Join(", ", playing) : "none")
-			+ (SoundManager.instance.MusicMuted ? " (music muted)" : "") + (SoundManager.instance.SoundMuted ? " (sound muted)" : "");
+			+ (SoundManager.instance.MusicMuted ? " (music muted)" : "") + (SoundManager.instance.SoundMuted ? " (sound muted)" : "")
+			+ (sounds.Length > 0 ? "; sounds: " + string.Join(", ", sounds) : "");
 	}
 
 	// The name, the toggle's state and the sprite shown (unless its renderer is hidden).

@@ -69,8 +69,8 @@ public static class Scenes
 		GameObject root = Make.Obj("MainMenu");
 		MainMenuGUIManager menu = root.AddComponent<MainMenuGUIManager>();
 		GameObject pivot = menu.mainMenuPivot = Make.Obj("MainMenuPivot", root);
-		menu.gameTitleAnimator = Make.Animator(Make.Obj("Title", pivot, 0f, 3f), 12, "Title Shine");
-		menu.skullAnimator = Make.Animator(Make.Obj("Skull", pivot, 4f, 3f), 12, "Skull Laugh");
+		menu.gameTitleAnimator = Make.Once(Make.Obj("Title", pivot, 0f, 3f), 12, "Title Shine");
+		menu.skullAnimator = Make.Once(Make.Obj("Skull", pivot, 4f, 3f), 12, "Skull Laugh");
 		Make.Button("Play", pivot, 0f, 0.5f, root, "Button_MainMenu_Play");
 		Make.Button("Credits", pivot, 0f, -1f, root, "Button_OpenCredits");
 		Make.Button("OpenRuleBook", pivot, 0f, -2.5f, root, "Button_OpenRuleBook");

@@ -20,14 +20,14 @@ public class MenuTests : GameTest
 		ToMainMenu();
 		Assert.Equal("Music: Welcome Music", Music());
 		Assert.True(Player.Click("Credits"));
-		Assert.Equal("Music: Credits Roll", Music());
+		Assert.Equal("Music: Credits Roll; sounds: Button Click 1", Music());
 		tk2dUIScrollableArea credits = Named("CreditsScroll").GetComponent<tk2dUIScrollableArea>();
 		Player.Wait(0.5f);
 		float start = credits.Value;
 		Player.Wait(2);
 		Assert.True(credits.Value > start);
 		Assert.True(Player.Click("CloseCredits"));
-		Assert.Equal("Music: Welcome Music", Music());
+		Assert.Equal("Music: Welcome Music; sounds: Button Click 1", Music());
 		Assert.NotNull(Player.Find("Play"));
 
 		Assert.True(Player.Click("Sound"));
@@ -43,10 +43,16 @@ public class MenuTests : GameTest
 		Assert.Equal("Music: Welcome Music (sound muted)", Music());
 
 		tk2dSpriteAnimator title = Named("Title").GetComponent<tk2dSpriteAnimator>(), skull = Named("Skull").GetComponent<tk2dSpriteAnimator>();
-		title.Stop();
-		skull.Stop();
-		Player.Wait(10.1f);
-		Assert.True(title.Playing && skull.Playing);
+		// Each plays once and waits for its timer's next Play.
+		int titleReplays = 0, skullReplays = 0;
+		float end = Time.time + 11f;
+		for (bool titleWas = title.Playing, skullWas = skull.Playing; Time.time < end; titleWas = title.Playing, skullWas = skull.Playing)
+		{
+			Engine.Frame(Player.Step);
+			titleReplays += title.Playing && !titleWas ? 1 : 0;
+			skullReplays += skull.Playing && !skullWas ? 1 : 0;
+		}
+		Assert.True(titleReplays >= 2 && skullReplays >= 1);
 	}
 
 	[Fact]

@@ -45,6 +45,8 @@ public class WorldTests : GameTest
 		Assert.Equal(1.06f, Zoom, 2);
 		Player.Pinch(-100f);
 		Assert.Equal(0.86f, Zoom, 2);
+		Player.Pinch(-400f);
+		Assert.Equal(0.82f, Zoom, 3);
 		Player.Scroll(20f);
 		Assert.Equal(1.35f, Zoom, 3);
 		Player.Key("RightArrow", 20f);
@@ -168,8 +170,10 @@ public class WorldTests : GameTest
 		Assert.False(Named("HudAnchor").GetComponent<tk2dCameraAnchor>().enabled);
 		tk2dSpriteAnimator mill = Named("Windmill").GetComponent<tk2dSpriteAnimator>();
 		Assert.True(mill.Playing);
-		mill.Stop();
-		Player.Wait(10.5f);
+		Player.Wait(4f);
+		Assert.False(mill.Playing);
+		Player.Wait(6f);
 		Assert.True(mill.Playing);
+		Assert.InRange(mill.CurrentFrame, 0, 10);
 	}
 }
