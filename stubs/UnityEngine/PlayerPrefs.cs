@@ -61,7 +61,7 @@ namespace UnityEngine
 		{
 			if (file != null)
 				File.WriteAllLines(file, values.Select(v => v.Key + "\t" + (v.Value is int ? "int" : v.Value is float ? "float" : "string") + "\t"
-					+ (v.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : v.Value.ToString())));
+					+ (v.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : System.Convert.ToString(v.Value, CultureInfo.InvariantCulture))));
 		}
 
 		// The file Save writes from now on (none: memory only); what it holds is read in.
