@@ -274,13 +274,13 @@ public static class Player
 	// An enemy, soldier or neighbor with its health, a rally flag or a sunburn, and where it is.
 	static string Unit(GameObject g)
 	{
-		Enemy enemy = g.GetComponent<Enemy>();
-		Soldier soldier = g.GetComponent<Soldier>();
 		ProtectorGun tower = g.GetComponent<ProtectorGun>();
-		string unit = enemy != null ? Name(g) + " " + Num(enemy.health) : soldier != null ? Name(g) + " " + Num(soldier.health)
-			: g.GetComponent<Sunburn>() != null ? "Sunburn" : null;
 		if (tower != null)
 			return "rally flag at " + At(tower.attackFlag.transform.position);
+		Enemy enemy = g.GetComponent<Enemy>();
+		Soldier soldier = g.GetComponent<Soldier>();
+		string unit = enemy != null ? Name(g) + " " + Num(enemy.health) : soldier != null ? Name(g) + " " + Num(soldier.health)
+			: g.GetComponent<Sunburn>() != null ? "Sunburn" : null;
 		return unit == null ? null : unit + " at " + At(g.transform.position);
 	}
 
@@ -316,10 +316,9 @@ public static class Player
 	{
 		if (SoundManager.instance == null)
 			return "Music: no sound manager";
-		string[] playing = SoundManager.instance.GetComponents<AudioSource>()
-			.Where(a => a.isPlaying && a.clip != null && Scenes.Musics.Contains(a.clip.name)).Select(a => a.clip.name).ToArray();
-		string[] sounds = SoundManager.instance.GetComponents<AudioSource>()
-			.Where(a => a.isPlaying && a.clip != null && !Scenes.Musics.Contains(a.clip.name)).Select(a => a.clip.name).ToArray();
+		string[] clips = SoundManager.instance.GetComponents<AudioSource>().Where(a => a.isPlaying && a.clip != null).Select(a => a.clip.name).ToArray();
+		string[] playing = clips.Where(Scenes.Musics.Contains).ToArray();
+		string[] sounds = clips.Where(c => !Scenes.Musics.Contains(c)).ToArray();
 		return "Music: " + (playing.Length > 0 ? string.Join(", ", playing) : "none")
 			+ (SoundManager.instance.MusicMuted ? " (music muted)" : "") + (SoundManager.instance.SoundMuted ? " (sound muted)" : "")
 			+ (sounds.Length > 0 ? "; sounds: " + string.Join(", ", sounds) : "");
