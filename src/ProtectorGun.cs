@@ -114,33 +114,33 @@ public class ProtectorGun : Tower {
 				break;
 		}
 		
-		// Each dead slot is refilled on its own timer, and the new soldier is then linked back to
-		// its living companions.
+		// Each dead slot is refilled on its own timer, and the new soldier and its living
+		// companions are then linked both ways.
 		if(soliderOneDead){
 			soldierOneTime += Time.deltaTime;
 			if(soldierOneTime > rateOfFire){
 				soldierOne = CreateSoldier(soldierOneOffset, 0);
-				SetSoldiers();
 				soldierOneTime = 0;
 				soliderOneDead = false;
+				SetSoldiers();
 			}
 		}
 		if(soliderTwoDead){
 			soldierTwoTime += Time.deltaTime;
 			if(soldierTwoTime > rateOfFire){
 				soldierTwo = CreateSoldier(soldierTwoOffset, 1);
-				SetSoldiers();
 				soldierTwoTime = 0;
 				soliderTwoDead = false;
+				SetSoldiers();
 			}
 		}
 		if(soliderThreeDead){
 			soldierThreeTime += Time.deltaTime;
 			if(soldierThreeTime > rateOfFire){
 				soldierThree = CreateSoldier(soldierThreeOffset, 2);
-				SetSoldiers();
 				soldierThreeTime = 0;
 				soliderThreeDead = false;
+				SetSoldiers();
 			}
 		}
 			
@@ -342,8 +342,9 @@ public class ProtectorGun : Tower {
 	}
 		
 	/// <summary>
-	/// Dead slots are filled at once on upgrade without waiting for their timers. Then every
-	/// soldier in the list gets the new upgrade level.
+	/// Dead slots are filled at once on upgrade without waiting for their timers, and each new
+	/// soldier is linked with its companions. Then every soldier in the list gets the new upgrade
+	/// level.
 	/// </summary>
 	public override void UpgradeTower(){
 		base.UpgradeTower();
@@ -352,19 +353,22 @@ public class ProtectorGun : Tower {
 		(attackAreaSprite.collider2D as CircleCollider2D).radius = areaOfAttack;
 		
 		if(soliderOneDead){
-			CreateSoldier(soldierOneOffset, 0);
+			soldierOne = CreateSoldier(soldierOneOffset, 0);
 			soldierOneTime = 0;
 			soliderOneDead = false;
+			SetSoldiers();
 		}
 		if(soliderTwoDead){
-			CreateSoldier(soldierTwoOffset, 1);
+			soldierTwo = CreateSoldier(soldierTwoOffset, 1);
 			soldierTwoTime = 0;
 			soliderTwoDead = false;
+			SetSoldiers();
 		}
 		if(soliderThreeDead){
-			CreateSoldier(soldierThreeOffset, 2);
+			soldierThree = CreateSoldier(soldierThreeOffset, 2);
 			soldierThreeTime = 0;
 			soliderThreeDead = false;
+			SetSoldiers();
 		}
 		foreach(Soldier soldier in soldierList){
 			soldier.UpgradeSoldier(upgradeLevel, updateModifierValue);

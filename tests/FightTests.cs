@@ -159,6 +159,34 @@ public class FightTests : GameTest
 		Assert.DoesNotContain(tower, other.towersAttacking);
 	}
 
+	// Each living soldier of the protector knows the others.
+	static void AssertLinked(ProtectorGun tower)
+	{
+		FieldInfo others = typeof(Soldier).GetField("othersSoldiers", BindingFlags.NonPublic | BindingFlags.Instance);
+		Assert.Equal(3, tower.soldierList.Count);
+		foreach (Soldier s in tower.soldierList)
+			Assert.All(tower.soldierList.Where(c => c != s), c => Assert.Contains(c, (List<Soldier>)others.GetValue(s)));
+	}
+
+	// A soldier fielded anew, after a death or at an upgrade, knows the others and they know it.
+	[Fact]
+	public void A_protector_links_a_respawned_soldier_and_one_fielded_by_an_upgrade()
+	{
+		ProtectorGun tower = Built<ProtectorGun>(1, "Spot5", "ProtectorGun");
+		tower.soldierList[0].health = 0f;
+		Player.Wait(7f);
+		AssertLinked(tower);
+		tower.soldierList[0].health = 0f;
+		Player.Wait(0.5f);
+		Assert.Equal(2, tower.soldierList.Count);
+		Game.Coins = 1000;
+		Assert.True(Player.Click("ProtectorTower"));
+		Player.Wait(0.5f);
+		Assert.True(Player.Click("ProtectorTower/Update"));
+		Assert.True(Player.Click("ProtectorTower/Update"));
+		AssertLinked(tower);
+	}
+
 	[Fact]
 	public void Soldiers_share_out_enemies_that_die_and_pay_with_a_death_sound_that_does_not_loop()
 	{
