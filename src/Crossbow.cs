@@ -29,6 +29,8 @@ public class Crossbow : Tower
 				{
 					
 					secondEnemyAttacking = GetFarAwayEnemy(null, transform);
+					if(secondEnemyAttacking == null)
+						break;
 					secondEnemyAttacking.towersAttacking.Add(this);
 					secondArcheryState = State.Attaking;
 						
@@ -114,6 +116,7 @@ public class Crossbow : Tower
 		if(!CheckIfEnemyContinueInRange(secondEnemyAttacking.transform, this.transform))
 		{
 			secondArcheryState = State.Idle;
+			secondEnemyAttacking.towersAttacking.Remove(this);
 			secondEnemyAttacking = null;
 		}else
 		{

@@ -269,6 +269,8 @@ public class Tower : MonoBehaviour
 			{
 
 			enemyAttacking = GetFarAwayEnemy(null, transform);
+			if(enemyAttacking == null)
+				return;
 			enemyAttacking.towersAttacking.Add(this);
 			state = State.Attaking;
 			}
@@ -324,8 +326,8 @@ public class Tower : MonoBehaviour
 			
 						e = colliders [j].GetComponent<Enemy> ();
 				
-					} else if (colliders [j].GetComponent<Enemy> ().node.relations.Count == 0
-			       || e.node.relations.Count == 0) 
+					} else if (colliders [j].GetComponent<Enemy> ().node.id == e.node.id && (colliders [j].GetComponent<Enemy> ().node.relations.Count == 0
+			       || e.node.relations.Count == 0)) 
 					{
 			
 						e = colliders [j].GetComponent<Enemy> ();

@@ -159,6 +159,23 @@ public class FightTests : GameTest
 		Assert.DoesNotContain(tower, other.towersAttacking);
 	}
 
+	// On the last stretch an enemy's node is the castle's, which leads nowhere; it still outranks one further back.
+	[Fact]
+	public void A_tower_aims_at_an_enemy_on_the_last_stretch_before_one_further_back()
+	{
+		Play(3);
+		Enemy last = Place("Goblin", 6, 2f, 0f, true);
+		for (int i = 0; i < 300 && last.node.id != 8; i++)
+			Engine.Frame(Player.Step);
+		Assert.Equal(8, last.node.id);
+		last.WaitForOpponent();
+		Build("Spot4", "FireBoltGun");
+		Enemy back = Place("Goblin", 6, 3f, -0.5f);
+		Player.Wait(3f);
+		Assert.Contains(Find<FireBoltGun>(), last.towersAttacking);
+		Assert.DoesNotContain(Find<FireBoltGun>(), back.towersAttacking);
+	}
+
 	// Each living soldier of the protector knows the others.
 	static void AssertLinked(ProtectorGun tower)
 	{
