@@ -71,6 +71,8 @@ public class NeighborsParent : MonoBehaviour {
 		}
 		
 		GameManager.Updates -= _Update;
+		GameManager.Pause -= Pause;
+		GameManager.Resume -= Resume;
 		
 		Spawner.Destroy(gameObject);
 	}

@@ -114,6 +114,10 @@ public class FightTests : GameTest
 		Assert.True(Named("Neighbors").activeSelf);
 		Player.Wait(4f);
 		Assert.False(Named("Neighbors").activeSelf);
+		// Gone neighbors stay out of a later pause and resume.
+		Assert.True(Player.Click("Pause"));
+		Assert.True(Player.Click("Resume"));
+		Assert.DoesNotContain(GameManager.Updates.GetInvocationList(), d => d.Target is NeighborsParent);
 	}
 
 	[Fact]
