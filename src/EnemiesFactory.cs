@@ -128,9 +128,9 @@ public class EnemiesFactory : MonoBehaviour
     {
         Vector3 newStartNode = new Vector3();
         newStartNode.z = original.transform.position.z;
-        // The x offset lies within plus or minus pathWidth. z always stays at the node's depth.
+        // The x and y offsets lie within plus or minus pathWidth. z always stays at the node's depth.
         newStartNode.x = original.transform.position.x + original.pathWidth * UnityEngine.Random.value * (UnityEngine.Random.Range(0, 2) == 0 ? -1 : 1);
-        newStartNode.y = original.transform.position.y + original.pathWidth * 2 * UnityEngine.Random.value * (UnityEngine.Random.Range(0, 2) == 0 ? -1 : 1);
+        newStartNode.y = original.transform.position.y + original.pathWidth * UnityEngine.Random.value * (UnityEngine.Random.Range(0, 2) == 0 ? -1 : 1);
 
         
         Collider[] collider=  Physics.OverlapSphere(newStartNode, 0.2f,  8704);

@@ -200,7 +200,7 @@ public class Neighbor : Soldier {
 			}
 			
 			state = State.MoveToAttackPosition;
-			
+			return;
 		}
 		
 		attackTimer += Time.deltaTime;

@@ -60,7 +60,7 @@ public class RuleBookTowerItem : MonoBehaviour
         }
         else if (this.uiSet == false)
         {
-            if (this.unlockOnLevel == 10 || RecordsManager.instance.Get_FirstIsland_LevelUnlocked(this.unlockOnLevel + 1))
+            if (this.unlockOnLevel != 10 && RecordsManager.instance.Get_FirstIsland_LevelUnlocked(this.unlockOnLevel + 1))
             {
                 this.newLabel.SetActive(false);
             }

@@ -289,6 +289,7 @@ public class Soldier : MonoBehaviour {
 					enemyAttacking.WaitForOpponent();
 				}
 				state = State.MoveToAttackPosition;
+				return;
 		}
 		
 		attackTimer += Time.deltaTime;

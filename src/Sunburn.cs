@@ -31,7 +31,7 @@ public class Sunburn : MonoBehaviour {
 		tkAnimation.Play();
 		
 		// The object lingers one second past duration before release.
-		releaseTime = sbData.duration + 1;
+		releaseTime = 1;
 		
 		originalPosition = transform.position;
 		

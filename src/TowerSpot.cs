@@ -264,8 +264,8 @@ public class TowerSpot : MonoBehaviour {
 		selected 		= false;
 		selectedNumber 	= -1;
 		
-		// -1 when coins are 0 forces a refresh on the next open, as in OnClick.
-		coins			= GameManager.instance.Coins == 0 ? -1 : GameManager.instance.Coins;
+		// -1 forces a refresh on the next open, as in OnClick when coins are 0.
+		coins			= -1;
 
 	}
 	

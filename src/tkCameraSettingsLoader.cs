@@ -47,14 +47,14 @@ public class tkCameraSettingsLoader : MonoBehaviour
 			
 			overrideData.autoScaleMode = ParseAutoScaleMode((string)stats["Overrides"][i]["autoScaleMode"]);
 			
-			overrideData.scale = float.Parse((string)stats["Overrides"][i]["scale"]);
+			overrideData.scale = float.Parse((string)stats["Overrides"][i]["scale"], System.Globalization.CultureInfo.InvariantCulture);
 			
 			overrideData.fitMode = ParseFitMode((string)stats["Overrides"][i]["fitMode"]);
 			
 			overrides[i] = overrideData;
 		}
 		
-		nativeResolution = new Vector2(float.Parse((string)stats["General"]["NativeResolution"]["x"]),float.Parse((string)stats["General"]["NativeResolution"]["y"]));
+		nativeResolution = new Vector2(float.Parse((string)stats["General"]["NativeResolution"]["x"], System.Globalization.CultureInfo.InvariantCulture),float.Parse((string)stats["General"]["NativeResolution"]["y"], System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	public tk2dCameraResolutionOverride[] Overrides{
