@@ -140,7 +140,7 @@ public class CameraMovement : MonoBehaviour {
 	bool RayCastAnchorOnBackground(Transform t,Vector3 prediction){
 		RaycastHit2D[] hits = Physics2D.RaycastAll(t.position + prediction, t.forward);
 		foreach(RaycastHit2D hit in hits){
-			if(hit.collider.gameObject.layer == 10){
+			if(hit.collider.gameObject.layer == Constants.Layers.BACKGROUND){
 				return true;
 			}
 		}

@@ -185,7 +185,7 @@ public class Enemy : MonoBehaviour {
 		dead = true;
 		// Layer 12 takes the corpse off the layer that soldiers query with mask 512, which is
 		// layer 9.
-		gameObject.layer = 12;
+		gameObject.layer = Constants.Layers.DEAD_ENEMIES;
 
 		// Soldiers and towers are told before the lists are cleared, so none keeps targeting this
 		// enemy.

@@ -71,7 +71,7 @@ public class ProtectorGun : Tower {
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			RaycastHit2D[] hits = Physics2D.RaycastAll(mousePosition, ray.direction);
 			for(int i=0; i<hits.Length; i++){
-				if(hits[i].collider.gameObject.layer == 11){
+				if(hits[i].collider.gameObject.layer == Constants.Layers.PATH){
 					doOnBackgroundOfMap = true;
 				}
 				if(hits[i].collider.name == "Attack area sprite"){

@@ -190,7 +190,7 @@ public class SpecialPowers : MonoBehaviour
             RaycastHit2D[] hits = Physics2D.RaycastAll(displacementPoint, transform.forward, 10f);
             foreach(RaycastHit2D hit in hits)
             {
-                if(hit.collider.gameObject.layer == 15)
+                if(hit.collider.gameObject.layer == Constants.Layers.GUI_LAYER)
                 {
                     return Vector2.zero;
                 }
@@ -210,7 +210,7 @@ public class SpecialPowers : MonoBehaviour
             foreach (RaycastHit2D hit in hits)
             {
                 // Several layer 11 hits keep the last one's point.
-                if (hit.collider.gameObject.layer == 11)
+                if (hit.collider.gameObject.layer == Constants.Layers.PATH)
                 {
                     resultPoint = hit.point;
                 }

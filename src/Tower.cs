@@ -129,8 +129,7 @@ public class Tower : MonoBehaviour
 		
 		attackAreaSprite.scale = Vector3.one*towerData.areaOfAttack*updateModifierValue;
 		
-		// Overlap queries only see colliders on layers 9 and 13.
-		enemiesLayersMask = 1<<9 | 1<<13;
+		enemiesLayersMask = 1<<Constants.Layers.ENEMIES | 1<<Constants.Layers.FLYING_ENEMIES;
 		
 	}
 

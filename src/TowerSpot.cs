@@ -281,10 +281,9 @@ public class TowerSpot : MonoBehaviour {
 		
 		
 		if (item.name == "Crossbow"){
-			// Confirmation requires the same index as the stored selection (0 crossbow, 1
-			// protector, 2 firebolt, 3 pulse); clicking a different tower just moves the tick and
-			// range to it.
-			if ( selected == true && selectedNumber == 0){
+			// Confirmation requires the same tower as the stored selection; clicking a different
+			// tower just moves the tick and range to it.
+			if ( selected == true && selectedNumber == Constants.Towers.CROSSBOW){
 				data = JsonDataManager.instance.GetTowerData(item.name);
 				towerInstantiated = Instantiate(crossbowTowerPrefab, transform.position, Quaternion.identity) as GameObject;
 			}else{
@@ -295,13 +294,13 @@ public class TowerSpot : MonoBehaviour {
 				// it draws over that item.
 				confirmTick.parent = item.transform;
 				confirmTick.transform.localPosition = new Vector3(0f,0f,-0.1f);
-				selectedNumber = 0;
+				selectedNumber = Constants.Towers.CROSSBOW;
 				
 				attackAreaSprite.scale = Vector3.one * JsonDataManager.instance.GetTowerData(item.name).areaOfAttack;
 				attackAreaSprite.gameObject.SetActive(true);
 			}
 		}else if (item.name == "ProtectorGun"){
-			if ( selected == true && selectedNumber == 1){
+			if ( selected == true && selectedNumber == Constants.Towers.PROTECTOR_GUN){
 				towerInstantiated = Instantiate(protectorGunTowerPrefab, transform.position, Quaternion.identity) as GameObject;
 				data = JsonDataManager.instance.GetTowerData(item.name);
 			}else{
@@ -310,13 +309,13 @@ public class TowerSpot : MonoBehaviour {
 				confirmTick.gameObject.SetActive(true);
 				confirmTick.parent = item.transform;
 				confirmTick.transform.localPosition = new Vector3(0f,0f,-0.1f);
-				selectedNumber = 1;
+				selectedNumber = Constants.Towers.PROTECTOR_GUN;
 				
 				attackAreaSprite.scale = Vector3.one * JsonDataManager.instance.GetTowerData(item.name).areaOfAttack;
 				attackAreaSprite.gameObject.SetActive(true);
 			}
 		}else if (item.name == "FireBoltGun"){
-			if ( selected == true && selectedNumber == 2){
+			if ( selected == true && selectedNumber == Constants.Towers.FIREBOLT_GUN){
 				towerInstantiated = Instantiate(fireBoltGunTowerPrefab, transform.position, Quaternion.identity) as GameObject;
 				data = JsonDataManager.instance.GetTowerData(item.name);
 			}else{
@@ -325,13 +324,13 @@ public class TowerSpot : MonoBehaviour {
 				confirmTick.gameObject.SetActive(true);
 				confirmTick.parent = item.transform;
 				confirmTick.transform.localPosition = new Vector3(0f,0f,-0.1f);
-				selectedNumber = 2;
+				selectedNumber = Constants.Towers.FIREBOLT_GUN;
 				
 				attackAreaSprite.scale = Vector3.one * JsonDataManager.instance.GetTowerData(item.name).areaOfAttack;
 				attackAreaSprite.gameObject.SetActive(true);
 			}
 		}else if (item.name == "SilverPulseGun"){
-			if ( selected == true && selectedNumber == 3){
+			if ( selected == true && selectedNumber == Constants.Towers.SILVER_PULSE_GUN){
 				towerInstantiated = Instantiate(silverPulseGunTowerPrefab, transform.position, Quaternion.identity) as GameObject;
 				data = JsonDataManager.instance.GetTowerData(item.name);
 			}else{
@@ -340,7 +339,7 @@ public class TowerSpot : MonoBehaviour {
 				confirmTick.gameObject.SetActive(true);
 				confirmTick.parent = item.transform;
 				confirmTick.transform.localPosition = new Vector3(0f,0f,-0.1f);
-				selectedNumber = 3;
+				selectedNumber = Constants.Towers.SILVER_PULSE_GUN;
 				
 				attackAreaSprite.scale = Vector3.one * JsonDataManager.instance.GetTowerData(item.name).areaOfAttack;
 				attackAreaSprite.gameObject.SetActive(true);
