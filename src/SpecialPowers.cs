@@ -173,7 +173,7 @@ public class SpecialPowers : MonoBehaviour
         Vector2 resultPoint = Vector2.zero;
 
         //Pevent the place the sunbeam over the menu (Return Vector2.zero).
-        Plane playPlane = new Plane((Vector3)transform.forward, (Vector3)transform.position); //Plane where the spells can be placed
+        Plane playPlane = new Plane(transform.forward, transform.position); //Plane where the spells can be placed
 
         // The GUI camera is tested first so a tap on a layer 15 collider cancels the placement
         // even if the battlefield lies under it.

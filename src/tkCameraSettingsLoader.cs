@@ -38,23 +38,23 @@ public class tkCameraSettingsLoader : MonoBehaviour
 		
 		for(int i=0; i<stats["Overrides"].Count; i++){
 			tk2dCameraResolutionOverride overrideData = new tk2dCameraResolutionOverride();
-			overrideData.name = (string)stats["Overrides"][i]["name"];
+			overrideData.name = stats["Overrides"][i]["name"];
 			
-			overrideData.matchBy = ParseMatchByType((string)stats["Overrides"][i]["matchBy"]);
+			overrideData.matchBy = ParseMatchByType(stats["Overrides"][i]["matchBy"]);
 			
-			overrideData.width = int.Parse((string)stats["Overrides"][i]["width"]);
-			overrideData.height = int.Parse((string)stats["Overrides"][i]["height"]);
+			overrideData.width = int.Parse(stats["Overrides"][i]["width"]);
+			overrideData.height = int.Parse(stats["Overrides"][i]["height"]);
 			
-			overrideData.autoScaleMode = ParseAutoScaleMode((string)stats["Overrides"][i]["autoScaleMode"]);
+			overrideData.autoScaleMode = ParseAutoScaleMode(stats["Overrides"][i]["autoScaleMode"]);
 			
-			overrideData.scale = float.Parse((string)stats["Overrides"][i]["scale"], System.Globalization.CultureInfo.InvariantCulture);
+			overrideData.scale = float.Parse(stats["Overrides"][i]["scale"], System.Globalization.CultureInfo.InvariantCulture);
 			
-			overrideData.fitMode = ParseFitMode((string)stats["Overrides"][i]["fitMode"]);
+			overrideData.fitMode = ParseFitMode(stats["Overrides"][i]["fitMode"]);
 			
 			overrides[i] = overrideData;
 		}
 		
-		nativeResolution = new Vector2(float.Parse((string)stats["General"]["NativeResolution"]["x"], System.Globalization.CultureInfo.InvariantCulture),float.Parse((string)stats["General"]["NativeResolution"]["y"], System.Globalization.CultureInfo.InvariantCulture));
+		nativeResolution = new Vector2(float.Parse(stats["General"]["NativeResolution"]["x"], System.Globalization.CultureInfo.InvariantCulture),float.Parse(stats["General"]["NativeResolution"]["y"], System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	public tk2dCameraResolutionOverride[] Overrides{
