@@ -104,8 +104,7 @@ public class CameraMovement : MonoBehaviour {
 		tkCamera.ZoomFactor = zoom;
 		
 		// Positive only when a zoom-out was stopped at minZoom.
-		float veryfyIfAfterZoomValuewastruncated = zoom-wantedZoom;
-		if(veryfyIfAfterZoomValuewastruncated > 0){
+		if(zoom-wantedZoom > 0){
 			MoveToZero((zoom-minZoom)/distance);
 		}
 	}
@@ -161,7 +160,7 @@ public class CameraMovement : MonoBehaviour {
 		float newX = transform.position.x + deltaX;
 		float newY = transform.position.y + deltaY;
 		
-		transform.position = new Vector3(transform.position.x+(newX - transform.position.x), transform.position.y+(newY-transform.position.y), transform.position.z);
+		transform.position = new Vector3(newX, newY, transform.position.z);
 	}
 	
 	void LateUpdateCamera () {

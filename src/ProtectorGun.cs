@@ -45,8 +45,7 @@ public class ProtectorGun : Tower {
 	public override void Init(TowerData data, GameObject originalSpot, int maxUpdateLevel){
 		base.Init(data, originalSpot, maxUpdateLevel);
 		
-		Vector3 nsway = FindNearestNode();
-		attackFlag.transform.position = nsway;
+		attackFlag.transform.position = FindNearestNode();
 		
 		// Slot offsets around the flag: two soldiers 0.2 above it to the left and right, one 0.2
 		// below.

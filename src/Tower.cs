@@ -365,9 +365,7 @@ public class Tower : MonoBehaviour
 	
 	public virtual bool EnemyIsAlive (Enemy e)
 	{
-		bool b = e.Dead ? false : true;
-		
-		return b;
+		return !e.Dead;
 	}
 	
 	public bool CheckIfIsInRange (Enemy e)
@@ -574,7 +572,7 @@ public class Tower : MonoBehaviour
 			coins = GameManager.instance.Coins == 0 ? -1f : coins;
 			openMenu = true;
 
-		} else if ((openMenu == true)) 
+		} else if (openMenu == true) 
 		{
 			GUIManager.HideGUI -= Click;
 			openMenu = false;
@@ -591,10 +589,9 @@ public class Tower : MonoBehaviour
 	{
 		// Removes running iTween tweens so the closing scale does not fight one already in
 		// progress.
-		iTween[] it = GetComponentsInChildren<iTween>();
-		foreach(iTween i in it)
+		foreach(iTween itween in GetComponentsInChildren<iTween>())
 		{
-			Destroy(i);
+			Destroy(itween);
 		}
 			openMenu = false;
 		
