@@ -47,7 +47,7 @@ public class Enemy : MonoBehaviour {
 
 	private float attackTimer = 0;
 
-	private Vector3 nextSpacialVectorWithDistance;
+	private Vector3 nextSpatialVectorWithDistance;
 
 	public bool Dead { get { return dead; } }
 
@@ -378,11 +378,11 @@ public class Enemy : MonoBehaviour {
 	private void CheckCurrentNode() {
 
 		// The target point is the next node shifted sideways by the enemy's lane offset.
-		nextSpacialVectorWithDistance = nextSpatialNode.transform.position + nextSpatialNode.transform.right * distanceOffset;
+		nextSpatialVectorWithDistance = nextSpatialNode.transform.position + nextSpatialNode.transform.right * distanceOffset;
 
 		// A 0.3 radius counts as arrived, because MoveTowards steps may not land exactly on the
 		// point.
-		if (Vector3.Distance(nextSpacialVectorWithDistance, transform.position) < .3f ) {
+		if (Vector3.Distance(nextSpatialVectorWithDistance, transform.position) < .3f ) {
 
 			//if has more then one connection, randomly select next point
 			if (node.relations.Count > 1) {
@@ -478,11 +478,11 @@ public class Enemy : MonoBehaviour {
 			return;
 		}
 
-		nextSpacialVectorWithDistance = nextSpatialNode.transform.position + nextSpatialNode.transform.right * distanceOffset;
+		nextSpatialVectorWithDistance = nextSpatialNode.transform.position + nextSpatialNode.transform.right * distanceOffset;
 		// Z comes from ParallaxSystem by height, so lower enemies draw in front of higher ones.
-		nextSpacialVectorWithDistance.z = ParallaxSystem.instance.GetZ( nextSpacialVectorWithDistance.y );
+		nextSpatialVectorWithDistance.z = ParallaxSystem.instance.GetZ( nextSpatialVectorWithDistance.y );
 
-		transform.position = Vector3.MoveTowards(transform.position, nextSpacialVectorWithDistance, speed * Time.deltaTime*0.1f);
+		transform.position = Vector3.MoveTowards(transform.position, nextSpatialVectorWithDistance, speed * Time.deltaTime*0.1f);
 
 	}
 

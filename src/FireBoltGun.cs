@@ -6,9 +6,9 @@ public class FireBoltGun:Tower
 	public tk2dSpriteAnimator wizartk2DSA;
 	
 	
-	public override void Init (TowerData data, GameObject originlSpot, int maxUpdateLevel)
+	public override void Init (TowerData data, GameObject originalSpot, int maxUpdateLevel)
 	{
-		base.Init (data, originlSpot, maxUpdateLevel);
+		base.Init (data, originalSpot, maxUpdateLevel);
 		
 		// Idle clips are prefixed with the upgrade level, e.g. "0Idle".
 		wizartk2DSA.Play(upgradeLevel+"Idle");

@@ -23,8 +23,8 @@ public class LevelSelectorManager : MonoBehaviour
 
     private Vector3 firstIslandOnScreenVector;
     private Vector3 firstIslandOutScreenVector;
-    private Vector3 secondlandOnScreenVector;
-    private Vector3 secondlandOutScreenVector;
+    private Vector3 secondIslandOnScreenVector;
+    private Vector3 secondIslandOutScreenVector;
 
     private Vector3 moonFirstIslandVector;
     private Vector3 moonSecondIslandVector;
@@ -41,8 +41,8 @@ public class LevelSelectorManager : MonoBehaviour
         // origin when shown.
         firstIslandOutScreenVector = new Vector3(-13f, -2.0f, 0);
 
-        secondlandOnScreenVector = Vector3.zero;
-        secondlandOutScreenVector = new Vector3(13,-2.0f,0);
+        secondIslandOnScreenVector = Vector3.zero;
+        secondIslandOutScreenVector = new Vector3(13,-2.0f,0);
 
         moonFirstIslandVector = new Vector3(-4f, 2.84f, -0.1f);
         moonSecondIslandVector = new Vector3(-2.351493f, 2.930577f, -0.1f);
@@ -94,7 +94,7 @@ public class LevelSelectorManager : MonoBehaviour
         boatGO.transform.position = boatRightPivot.position;
         moonGO.transform.localPosition = moonFirstIslandVector;
         firstIslandGO.transform.localPosition = firstIslandOnScreenVector;
-        secondIslandGO.transform.localPosition = secondlandOutScreenVector;
+        secondIslandGO.transform.localPosition = secondIslandOutScreenVector;
     }
 
     void ShowSecondIsland()
@@ -104,7 +104,7 @@ public class LevelSelectorManager : MonoBehaviour
         moonGO.transform.localPosition = moonSecondIslandVector;
         boatGO.transform.position = boatLeftPivot.position;
         firstIslandGO.transform.localPosition = firstIslandOutScreenVector;
-        secondIslandGO.transform.localPosition = secondlandOnScreenVector;
+        secondIslandGO.transform.localPosition = secondIslandOnScreenVector;
     }
 
     /// <summary>
@@ -127,7 +127,7 @@ public class LevelSelectorManager : MonoBehaviour
             iTween.MoveTo(moonGO, iTween.Hash("position", moonSecondIslandVector, "time", 2f, "islocal", true));
             // Only the 2-second island tween calls back; the boat takes 1.5 seconds and the other
             // 2, so all have finished by then.
-            iTween.MoveTo(secondIslandGO, iTween.Hash("position", secondlandOnScreenVector, "time", 2.0f, "islocal", true, "oncomplete", "CompleteTransition", "oncompletetarget", gameObject));
+            iTween.MoveTo(secondIslandGO, iTween.Hash("position", secondIslandOnScreenVector, "time", 2.0f, "islocal", true, "oncomplete", "CompleteTransition", "oncompletetarget", gameObject));
         }
         else if (actualIsland == 2)
         {
@@ -137,7 +137,7 @@ public class LevelSelectorManager : MonoBehaviour
             iTween.MoveTo(boatGO, iTween.Hash("position", boatRightPivot.position, "time", 1.5f));
             iTween.MoveTo(firstIslandGO, iTween.Hash("position", firstIslandOnScreenVector, "time", 2, "islocal", true));
             iTween.MoveTo(moonGO, iTween.Hash("position", moonFirstIslandVector, "time", 2, "islocal", true));
-            iTween.MoveTo(secondIslandGO, iTween.Hash("position", secondlandOutScreenVector, "time", 2.0f, "islocal", true, "oncomplete", "CompleteTransition", "oncompletetarget", gameObject));
+            iTween.MoveTo(secondIslandGO, iTween.Hash("position", secondIslandOutScreenVector, "time", 2.0f, "islocal", true, "oncomplete", "CompleteTransition", "oncompletetarget", gameObject));
         }
     }
 

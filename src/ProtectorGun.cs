@@ -31,9 +31,9 @@ public class ProtectorGun : Tower {
 	float soldierTwoTime;
 	float soldierThreeTime;
 	
-	bool soliderOneDead;
-	bool soliderTwoDead;
-	bool soliderThreeDead;
+	bool soldierOneDead;
+	bool soldierTwoDead;
+	bool soldierThreeDead;
 
 	public tk2dUIItem rallyPointUIItem;
 	
@@ -80,7 +80,7 @@ public class ProtectorGun : Tower {
 			if(doOnBackground && doOnBackgroundOfMap){
 				// Unhooks itself and the close handler before moving the flag, so one click places
 				// it once.
-				GUIManager.HideGUI -= CloseAreToFlag;
+				GUIManager.HideGUI -= CloseAreaToFlag;
 				GameManager.Updates -= ClickOnArea;
 				attackFlag.transform.position = new Vector3(mousePosition.x, mousePosition.y, ParallaxSystem.instance.GetZ(mousePosition.y));
 				// The flag stays visible for two seconds after it is placed, then Tower_Update
@@ -115,30 +115,30 @@ public class ProtectorGun : Tower {
 		
 		// Each dead slot is refilled on its own timer, and the new soldier and its living
 		// companions are then linked both ways.
-		if(soliderOneDead){
+		if(soldierOneDead){
 			soldierOneTime += Time.deltaTime;
 			if(soldierOneTime > rateOfFire){
 				soldierOne = CreateSoldier(soldierOneOffset, 0);
 				soldierOneTime = 0;
-				soliderOneDead = false;
+				soldierOneDead = false;
 				SetSoldiers();
 			}
 		}
-		if(soliderTwoDead){
+		if(soldierTwoDead){
 			soldierTwoTime += Time.deltaTime;
 			if(soldierTwoTime > rateOfFire){
 				soldierTwo = CreateSoldier(soldierTwoOffset, 1);
 				soldierTwoTime = 0;
-				soliderTwoDead = false;
+				soldierTwoDead = false;
 				SetSoldiers();
 			}
 		}
-		if(soliderThreeDead){
+		if(soldierThreeDead){
 			soldierThreeTime += Time.deltaTime;
 			if(soldierThreeTime > rateOfFire){
 				soldierThree = CreateSoldier(soldierThreeOffset, 2);
 				soldierThreeTime = 0;
-				soliderThreeDead = false;
+				soldierThreeDead = false;
 				SetSoldiers();
 			}
 		}
@@ -151,15 +151,15 @@ public class ProtectorGun : Tower {
 	/// soldier may be added again to a companion it already knew about.
 	/// </summary>
 	void SetSoldiers(){
-		if(!soliderOneDead){
+		if(!soldierOneDead){
 			soldierTwo.AddSoldier(soldierOne);
 			soldierThree.AddSoldier(soldierOne);
 		}
-		if(!soliderTwoDead){
+		if(!soldierTwoDead){
 			soldierOne.AddSoldier(soldierTwo);
 			soldierThree.AddSoldier(soldierTwo);
 		}	
-		if(!soliderThreeDead){
+		if(!soldierThreeDead){
 			soldierOne.AddSoldier(soldierThree);
 			soldierTwo.AddSoldier(soldierThree);
 		}
@@ -212,17 +212,17 @@ public class ProtectorGun : Tower {
 	public override void SoldiearDead(int position, Soldier soldierDead){
 		switch(position){
 			case 0:
-				soliderOneDead = true;
+				soldierOneDead = true;
 				soldierTwo.RemoveSoldier(soldierOne);
 				soldierThree.RemoveSoldier(soldierOne);
 				break;
 			case 1:
-				soliderTwoDead = true;
+				soldierTwoDead = true;
 				soldierOne.RemoveSoldier(soldierTwo);
 				soldierThree.RemoveSoldier(soldierTwo);
 				break;
 			case 2:
-				soliderThreeDead = true;
+				soldierThreeDead = true;
 				soldierOne.RemoveSoldier(soldierThree);
 				soldierTwo.RemoveSoldier(soldierThree);
 				break;
@@ -309,8 +309,8 @@ public class ProtectorGun : Tower {
 		rallyPointUIItem.OnClickUIItem += OnChildClick;
 	}
 	
-	void CloseAreToFlag(){
-		GUIManager.HideGUI -= CloseAreToFlag;
+	void CloseAreaToFlag(){
+		GUIManager.HideGUI -= CloseAreaToFlag;
 		GameManager.Updates -= ClickOnArea;
 		attackAreaSprite.gameObject.SetActive(false);
 		attackFlag.SetActive(false);
@@ -318,12 +318,12 @@ public class ProtectorGun : Tower {
 	
 	/// <summary>
 	/// Shows the placement area and starts polling ClickOnArea; any HideGUI call cancels placement
-	/// through CloseAreToFlag.
+	/// through CloseAreaToFlag.
 	/// </summary>
 	void OpenAreaToFlag(){
 		attackAreaSprite.gameObject.SetActive(true);
 		attackFlag.SetActive(true);
-		GUIManager.HideGUI += CloseAreToFlag;
+		GUIManager.HideGUI += CloseAreaToFlag;
 		GameManager.Updates += ClickOnArea;
 	}
 	
@@ -351,22 +351,22 @@ public class ProtectorGun : Tower {
 		baseSprite.SetSprite(towerData.upgrades[upgradeLevel].sprite);
 		(attackAreaSprite.collider2D as CircleCollider2D).radius = areaOfAttack;
 		
-		if(soliderOneDead){
+		if(soldierOneDead){
 			soldierOne = CreateSoldier(soldierOneOffset, 0);
 			soldierOneTime = 0;
-			soliderOneDead = false;
+			soldierOneDead = false;
 			SetSoldiers();
 		}
-		if(soliderTwoDead){
+		if(soldierTwoDead){
 			soldierTwo = CreateSoldier(soldierTwoOffset, 1);
 			soldierTwoTime = 0;
-			soliderTwoDead = false;
+			soldierTwoDead = false;
 			SetSoldiers();
 		}
-		if(soliderThreeDead){
+		if(soldierThreeDead){
 			soldierThree = CreateSoldier(soldierThreeOffset, 2);
 			soldierThreeTime = 0;
-			soliderThreeDead = false;
+			soldierThreeDead = false;
 			SetSoldiers();
 		}
 		foreach(Soldier soldier in soldierList){

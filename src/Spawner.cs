@@ -54,8 +54,8 @@ public class Spawner : MonoBehaviour
 	
 	private void GetEnemiesFromLevelManager()
 	{
-		Dictionary<string, int> Ennemies = new Dictionary<string, int>();
-		Dictionary<string, int> EnnemiesBoss = new Dictionary<string, int>();
+		Dictionary<string, int> enemies = new Dictionary<string, int>();
+		Dictionary<string, int> enemiesBoss = new Dictionary<string, int>();
 		
 		// For each enemy type, keep the largest single subwave. Subwaves of 4 and 6 give 6, so the
 		// cache holds 18.
@@ -63,29 +63,29 @@ public class Spawner : MonoBehaviour
 		{
 			foreach(WaveData.SubWaveData subWave in data.subwaveData)
 			{
-				if (!Ennemies.ContainsKey(subWave.type))
+				if (!enemies.ContainsKey(subWave.type))
 				{
-					Ennemies.Add(subWave.type, subWave.quantity);
-					EnnemiesBoss.Add(subWave.type+"B", subWave.quantity);
+					enemies.Add(subWave.type, subWave.quantity);
+					enemiesBoss.Add(subWave.type+"B", subWave.quantity);
  				}
 				else
 				{
-					EnnemiesBoss[subWave.type+"B"] += subWave.quantity;
-					if (Ennemies[subWave.type] < subWave.quantity)
+					enemiesBoss[subWave.type+"B"] += subWave.quantity;
+					if (enemies[subWave.type] < subWave.quantity)
 					{
-						Ennemies[subWave.type] = subWave.quantity;
+						enemies[subWave.type] = subWave.quantity;
 					}
 				}
 			}
 		}
 		
-		foreach(string s in Ennemies.Keys)
+		foreach(string s in enemies.Keys)
 		{
 			ObjectCache cache = new ObjectCache();
 			// The prefab must exist under Resources/Prefabs/Enemies with the type's exact name.
 			cache.prefab = Resources.Load("Prefabs/Enemies/"+s) as GameObject;
 			cache.name = cache.prefab.name;
-			cache.cacheSize = Ennemies[s]*3;
+			cache.cacheSize = enemies[s]*3;
 			caches.Add(cache);
 		}
 	}

@@ -94,7 +94,7 @@ public class Tower : MonoBehaviour
 	/// every subscription must be removed in RefundTower or OnDestroy, or a destroyed tower keeps
 	/// receiving calls.
 	/// </summary>
-	public virtual void Init (TowerData data, GameObject originlSpot, int maxUpdateLevel)
+	public virtual void Init (TowerData data, GameObject originalSpot, int maxUpdateLevel)
 	{
 		
 		PlayClip(buildClip);
@@ -109,7 +109,7 @@ public class Tower : MonoBehaviour
 		
 		maxLevelUpdate = maxUpdateLevel;
 		
-		towerSpot = originlSpot;
+		towerSpot = originalSpot;
 		
 		cost = data.cost;
 		destroyRefound = data.destroyRefund;

@@ -38,25 +38,25 @@ public class WavesManager : MonoBehaviour
         // sub-wave entries with a final entry holding "timeToNextWave".
         JSONNode rawData = JSON.Parse(level.text);
 
-        string siffcultStr = difficult.ToString();
+        string difficultStr = difficult.ToString();
 
         wavesList = new List<WaveData>();
 
-        GameManager.instance.Coins = int.Parse(rawData[siffcultStr]["initialCoins"]);
+        GameManager.instance.Coins = int.Parse(rawData[difficultStr]["initialCoins"]);
 
-        for (int waveCount = 0; waveCount < rawData[siffcultStr]["waves"].Count; waveCount++)
+        for (int waveCount = 0; waveCount < rawData[difficultStr]["waves"].Count; waveCount++)
         {
             WaveData waveData = new WaveData();
 
             int lastEntry = 0;
             // Every entry but the wave's final {timeToNextWave} one is a sub-wave.
-            for (int subWaveCount = 0; subWaveCount < rawData[siffcultStr]["waves"][waveCount].Count - 1; subWaveCount++)
+            for (int subWaveCount = 0; subWaveCount < rawData[difficultStr]["waves"][waveCount].Count - 1; subWaveCount++)
             {
                 WaveData.SubWaveData subWaveData = new WaveData.SubWaveData();
 
-                subWaveData.type = rawData[siffcultStr]["waves"][waveCount][subWaveCount]["type"];
-                subWaveData.quantity = int.Parse(rawData[siffcultStr]["waves"][waveCount][subWaveCount]["quantity"]);
-                subWaveData.groups = int.Parse(rawData[siffcultStr]["waves"][waveCount][subWaveCount]["group"]);
+                subWaveData.type = rawData[difficultStr]["waves"][waveCount][subWaveCount]["type"];
+                subWaveData.quantity = int.Parse(rawData[difficultStr]["waves"][waveCount][subWaveCount]["quantity"]);
+                subWaveData.groups = int.Parse(rawData[difficultStr]["waves"][waveCount][subWaveCount]["group"]);
 
                 lastEntry = subWaveCount;
 
@@ -65,7 +65,7 @@ public class WavesManager : MonoBehaviour
 
             // The wave delay is read from the entry after the last sub-wave read, which must carry
             // timeToNextWave.
-            waveData.timeToNextWave = int.Parse(rawData[siffcultStr]["waves"][waveCount][lastEntry + 1]["timeToNextWave"]);
+            waveData.timeToNextWave = int.Parse(rawData[difficultStr]["waves"][waveCount][lastEntry + 1]["timeToNextWave"]);
 
             wavesList.Add(waveData);
         }
