@@ -187,8 +187,8 @@ public class Crossbow : Tower
 		UpgradeSoldier(archer1);
 		UpgradeSoldier(archer2);
 		
-		UpgrateAttackPoint(attackPoint1);
-		UpgrateAttackPoint(attackPoint2);
+		UpgradeAttackPoint(attackPoint1);
+		UpgradeAttackPoint(attackPoint2);
 	}
 	
 	/// <summary>

@@ -142,7 +142,7 @@ public class Enemy : MonoBehaviour {
 			break;
 		case State.Arrived :
 			Debug.Log("Arrived");
-			Arraived();
+			Arrived();
 			break;
 		case State.None:
 
@@ -261,7 +261,7 @@ public class Enemy : MonoBehaviour {
 	}
 
 	//method when enemy hit the castle
-	private void Arraived() {
+	private void Arrived() {
 		//release the towers and soldiers from the enemy
 		ReleaseTowerAndSoldiers();
 		
@@ -532,7 +532,7 @@ public class Enemy : MonoBehaviour {
 	}
 
 	private void OnDestroy() {
-		// Also covers destruction from outside Release or Arraived, so no handler outlives the
+		// Also covers destruction from outside Release or Arrived, so no handler outlives the
 		// object.
 		RemoveFunctionsFromGameManager();
 	}

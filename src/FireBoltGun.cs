@@ -24,7 +24,7 @@ public class FireBoltGun:Tower
 		
 		UpgradeSoldier(wizartk2DSA);
 		
-		UpgrateAttackPoint(attackPoint1);
+		UpgradeAttackPoint(attackPoint1);
 	}
 	
 	/// <summary>

@@ -319,7 +319,7 @@ public class GUIManager : MonoBehaviour {
 		
 		if ( RecordsManager.instance.GetShopItems[2] > 0 ){
 			GameManager.instance.Coins += 100;
-			RecordsManager.instance.SubstracOneToShopItem(Constants.ShopItems.silverCoins);
+			RecordsManager.instance.SubtractOneFromShopItem(Constants.ShopItems.silverCoins);
 		}
 		
 	}
@@ -329,7 +329,7 @@ public class GUIManager : MonoBehaviour {
 
 		if ( RecordsManager.instance.GetShopItems[0] > 0 ){
 			GameManager.instance.Hearts += 5;
-			RecordsManager.instance.SubstracOneToShopItem(Constants.ShopItems.health);
+			RecordsManager.instance.SubtractOneFromShopItem(Constants.ShopItems.health);
 		}
 		
 	}
@@ -339,7 +339,7 @@ public class GUIManager : MonoBehaviour {
 		SoundManager.instance.PlaySound("Button Click 1");
 		if ( RecordsManager.instance.GetShopItems[1] > 0 ){
 			GameManager.instance.SunBurns += 1;
-			RecordsManager.instance.SubstracOneToShopItem(Constants.ShopItems.sunBurn);
+			RecordsManager.instance.SubtractOneFromShopItem(Constants.ShopItems.sunBurn);
 		}
 		
 	}
@@ -348,7 +348,7 @@ public class GUIManager : MonoBehaviour {
 		SoundManager.instance.PlaySound("Button Click 1");
 		if ( RecordsManager.instance.GetShopItems[3] > 0 ){
 			GameManager.instance.Neighbors += 1;
-			RecordsManager.instance.SubstracOneToShopItem(Constants.ShopItems.neighbors);
+			RecordsManager.instance.SubtractOneFromShopItem(Constants.ShopItems.neighbors);
 		}
 		   
 	}

@@ -93,8 +93,8 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public void SetInitialConfig(LevelData.InitialConfig config){
 		coins		= config.InitialCoins;
-		hearts		= config.InitalHearts;
-		totalHearts	= config.InitalHearts;
+		hearts		= config.InitialHearts;
+		totalHearts	= config.InitialHearts;
 		sunBurns	= config.InitialSunBurn;
 		neighbors	= config.InitialNeighbors;
 		starsIfWin	= config.StarsIfWin;

@@ -125,7 +125,7 @@ public class LevelManager : MonoBehaviour {
 	
 	void ReadDifficult(JSONNode node, LevelData.InitialConfig config, List<WaveData> waves){
 		config.InitialCoins		= int.Parse(node["initialCoins"]);
-		config.InitalHearts		= int.Parse(node["initialHearts"]);
+		config.InitialHearts	= int.Parse(node["initialHearts"]);
 		config.StarsIfWin		= int.Parse(node["starsIfWin"]);
 		config.InitialSunBurn	= int.Parse(node["initialSunBurn"]);
 		config.InitialNeighbors	= int.Parse(node["initialNeighbors"]);

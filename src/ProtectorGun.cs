@@ -166,7 +166,7 @@ public class ProtectorGun : Tower {
 	}
 	
 	/// <summary>
-	/// The position argument is the slot index that the soldier reports back through SoldiearDead.
+	/// The position argument is the slot index that the soldier reports back through SoldierDead.
 	/// </summary>
 	Soldier CreateSoldier(Vector3 offset, int position){
 		Soldier soldier = Spawner.Spawn("Soldier", transform.position, Quaternion.identity).GetComponent<Soldier>();
@@ -209,7 +209,7 @@ public class ProtectorGun : Tower {
 	/// Marks the slot dead and unlinks it from its two companions; the respawn timer in
 	/// Tower_Update then starts counting.
 	/// </summary>
-	public override void SoldiearDead(int position, Soldier soldierDead){
+	public override void SoldierDead(int position, Soldier soldierDead){
 		switch(position){
 			case 0:
 				soldierOneDead = true;
@@ -377,7 +377,7 @@ public class ProtectorGun : Tower {
 	public override void RefundTower(){
 		base.RefundTower();
 		foreach(Soldier soldier in soldierList){
-			soldier.RefoundTower();
+			soldier.RefundTower();
 		}
 	}
 	

@@ -58,7 +58,7 @@ public class RecordsManager : MonoBehaviour {
 		PlayerPrefs.Save();
 	}
 	
-	public void SubstracOneToShopItem(Constants.ShopItems item){
+	public void SubtractOneFromShopItem(Constants.ShopItems item){
 		int quantity = PlayerPrefs.GetInt(SHOP_ITEM_KEY + item, 0);
 		if (quantity > 0){
 			PlayerPrefs.SetInt(SHOP_ITEM_KEY + item, quantity - 1);

@@ -14,7 +14,7 @@ public class SilverPulse : Tower {
 	public override void UpgradeTower(){
 		base.UpgradeTower();
 		baseAnimator.Play(upgradeLevel+"Level");
-		UpgrateAttackPoint(attackPoint1);
+		UpgradeAttackPoint(attackPoint1);
 	}
 	
 	public override void DoAttack(){

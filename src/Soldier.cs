@@ -245,7 +245,7 @@ public class Soldier : MonoBehaviour {
 		}
 		// Tower is told first so it can free the slot; setting None stops Die from running again
 		// next update.
-		towerParent.SoldiearDead(towerPosition, this);
+		towerParent.SoldierDead(towerPosition, this);
 		state = State.None;
 		CalculateDieRotation();
 	}
@@ -254,7 +254,7 @@ public class Soldier : MonoBehaviour {
 	/// Detaches from the enemy before destroying so the enemy does not keep a reference to this
 	/// soldier.
 	/// </summary>
-	public void RefoundTower () { 
+	public void RefundTower () { 
 		if(enemyAttacking != null) {
 			enemyAttacking.SoldierAttackingDie(this);
 		}

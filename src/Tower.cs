@@ -25,7 +25,7 @@ public class Tower : MonoBehaviour
 	protected int cost;
 	
 	//UI info
-	protected int destroyRefound;
+	protected int destroyRefund;
 	
 	public Transform attackPoint1;
 	public tk2dSprite baseSprite; 
@@ -112,7 +112,7 @@ public class Tower : MonoBehaviour
 		towerSpot = originalSpot;
 		
 		cost = data.cost;
-		destroyRefound = data.destroyRefund;
+		destroyRefund = data.destroyRefund;
 		towerData = data;
 		
 		upgradeLevel = 0;
@@ -282,7 +282,7 @@ public class Tower : MonoBehaviour
 
 	}
 
-	public virtual void SoldiearDead (int position, Soldier soldierDead)
+	public virtual void SoldierDead (int position, Soldier soldierDead)
 	{
 	
 	}
@@ -681,7 +681,7 @@ public class Tower : MonoBehaviour
 		
 	}
 	
-	public virtual void UpgrateAttackPoint (Transform attackP)
+	public virtual void UpgradeAttackPoint (Transform attackP)
 	{
 
 		// Moves the attack point by the height difference between the new and previous level, e.g.

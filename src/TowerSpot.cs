@@ -125,7 +125,7 @@ public class TowerSpot : MonoBehaviour {
 			// Unavailable towers get a placeholder sprite and a disabled click item, and their
 			// price is hidden. The animation object's name must equal the tower name for the price
 			// to be matched.
-			if ( levelManager._LevelData.GetTowerAbailable(wiggleAnimation.name) == false){
+			if ( levelManager._LevelData.GetTowerAvailable(wiggleAnimation.name) == false){
 				
 				// Select a random time from wiggle animations
 				wiggleAnimation[wiggleAnimation.clip.name].time = UnityEngine.Random.Range(0, wiggleAnimation.clip.length);
@@ -161,7 +161,7 @@ public class TowerSpot : MonoBehaviour {
 		if ( coins != GameManager.instance.Coins ){
 			coins = GameManager.instance.Coins;
 			
-			if ( levelManager._LevelData.GetTowerAbailable(crossbowTowerGUI.name) == true){
+			if ( levelManager._LevelData.GetTowerAvailable(crossbowTowerGUI.name) == true){
 				if ( crossbowUISet == false && JsonDataManager.instance.GetTowerData(crossbowTowerGUI.name).cost <= GameManager.instance.Coins 
 				){
 					crossbowTowerGUI.OnClickUIItem 	+= OnChildClick;
@@ -174,7 +174,7 @@ public class TowerSpot : MonoBehaviour {
 				}
 			}
 			
-			if ( levelManager._LevelData.GetTowerAbailable(protectorGunTowerGUI.name) == true ){
+			if ( levelManager._LevelData.GetTowerAvailable(protectorGunTowerGUI.name) == true ){
 				if ( protectorGunUISet == false && JsonDataManager.instance.GetTowerData(protectorGunTowerGUI.name).cost <= GameManager.instance.Coins ){
 					protectorGunTowerGUI.OnClickUIItem 	+= OnChildClick;
 					protectorGunTowerGUI.GetComponent<tk2dSprite>().SetSprite("Protect");
@@ -186,7 +186,7 @@ public class TowerSpot : MonoBehaviour {
 				}
 			}
 			
-			if ( levelManager._LevelData.GetTowerAbailable(fireBoltGunTowerGUI.name) == true ){
+			if ( levelManager._LevelData.GetTowerAvailable(fireBoltGunTowerGUI.name) == true ){
 				if ( fireboltUISet == false && JsonDataManager.instance.GetTowerData(fireBoltGunTowerGUI.name).cost <= GameManager.instance.Coins ){
 					fireBoltGunTowerGUI.OnClickUIItem 	+= OnChildClick;
 					fireBoltGunTowerGUI.GetComponent<tk2dSprite>().SetSprite("Fire");
@@ -198,7 +198,7 @@ public class TowerSpot : MonoBehaviour {
 				}
 			}
 			
-			if ( levelManager._LevelData.GetTowerAbailable(silverPulseGunTowerGUI.name) == true ){
+			if ( levelManager._LevelData.GetTowerAvailable(silverPulseGunTowerGUI.name) == true ){
 				if ( silverPulseUISet == false && JsonDataManager.instance.GetTowerData(silverPulseGunTowerGUI.name).cost <= GameManager.instance.Coins ){
 					silverPulseGunTowerGUI.OnClickUIItem 	+= OnChildClick;
 					silverPulseGunTowerGUI.GetComponent<tk2dSprite>().SetSprite("Pulse");

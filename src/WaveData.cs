@@ -125,7 +125,7 @@ public class LevelData{
 	/// The last config with a matching name wins. An unknown tower name leaves config null and
 	/// throws.
 	/// </summary>
-	public bool GetTowerAbailable(string tower){
+	public bool GetTowerAvailable(string tower){
 		TowerConfig config = null;
 		foreach(TowerConfig towerConfig in towerConfiguration){
 			if(towerConfig.Name == tower){
@@ -136,7 +136,7 @@ public class LevelData{
 	}
 	
 	/// <summary>
-	/// Same lookup as GetTowerAbailable, with the same behaviour for an unknown name.
+	/// Same lookup as GetTowerAvailable, with the same behaviour for an unknown name.
 	/// </summary>
 	public int GetTowerMaxUpdateLevel(string tower){
 		TowerConfig config = null;
@@ -177,7 +177,7 @@ public class LevelData{
 		private int starsIfWin;
 		private int initialSunBurn;
 		private int initialNeighbors;
-		private int initalHearts;
+		private int initialHearts;
 		
 		public int InitialCoins{
 			get{return initialCoins;}
@@ -199,9 +199,9 @@ public class LevelData{
 			set{initialNeighbors = value;}
 		}
 		
-		public int InitalHearts{
-			get{return initalHearts;}
-			set{initalHearts = value;}
+		public int InitialHearts{
+			get{return initialHearts;}
+			set{initialHearts = value;}
 		}
 	}
 }

@@ -299,7 +299,7 @@ public class LevelTests : GameTest
 	{
 		PlayLevel(1);
 		LevelData data = LevelManager.instance._LevelData;
-		Assert.Throws<NullReferenceException>(() => data.GetTowerAbailable("Cannon"));
+		Assert.Throws<NullReferenceException>(() => data.GetTowerAvailable("Cannon"));
 		Assert.Throws<NullReferenceException>(() => data.GetTowerMaxUpdateLevel("Cannon"));
 	}
 }

@@ -134,7 +134,7 @@ public class ShopTests : GameTest
 		Records.Set_FirstIsland_LevelUnlocked(3);
 		Records.StarsAmount += 120;
 		Records.AddOneToShopItem(Constants.ShopItems.neighbors);
-		Records.SubstracOneToShopItem(Constants.ShopItems.health);
+		Records.SubtractOneFromShopItem(Constants.ShopItems.health);
 		Object.Destroy(Records);
 		Player.Wait(0.1f);
 		Assert.Null(Records);
