@@ -334,14 +334,14 @@ public class Tower : MonoBehaviour
 					} else if (colliders [j].GetComponent<Enemy> ().node.id == e.node.id)
 					{
 			
-						Vector3 ePos = colliders [j].transform.position;
-						Vector3 nxtP = colliders [j].GetComponent<Enemy> ().node.relations [0].transform.position;
-						float ed = Vector3.Distance (ePos, nxtP);
-						Vector3 eNxtPos = e.transform.position;
-						Vector3 eNxtP = e.node.relations [0].transform.position;
-						float d = Vector3.Distance (eNxtPos, eNxtP);
+						Vector3 candidatePos = colliders [j].transform.position;
+						Vector3 candidateNextPos = colliders [j].GetComponent<Enemy> ().node.relations [0].transform.position;
+						float candidateDistance = Vector3.Distance (candidatePos, candidateNextPos);
+						Vector3 chosenPos = e.transform.position;
+						Vector3 chosenNextPos = e.node.relations [0].transform.position;
+						float chosenDistance = Vector3.Distance (chosenPos, chosenNextPos);
 			
-						if (ed < d) {
+						if (candidateDistance < chosenDistance) {
 				
 							e = colliders [j].GetComponent<Enemy> ();
 				
@@ -494,17 +494,17 @@ public class Tower : MonoBehaviour
 	public virtual void UpgradeSoldier (tk2dSpriteAnimator tkAnimation)
 	{
 		
-		bool b =  tkAnimation.Playing;
+		bool playingAnimation =  tkAnimation.Playing;
 		
-			string s1 = tkAnimation.CurrentClip.name;
+			string currentAnimation = tkAnimation.CurrentClip.name;
 		
 		// Swaps the old level digit for the new one in the clip name, e.g. "1Front" becomes
 		// "2Front", and resumes at the same frame. Only works for single-digit levels.
-		char c = char.Parse(System.Convert.ToString(upgradeLevel- 1));
-		char c1 = char.Parse(System.Convert.ToString(upgradeLevel));
+		char updateToReplace = char.Parse(System.Convert.ToString(upgradeLevel- 1));
+		char updatedText = char.Parse(System.Convert.ToString(upgradeLevel));
 		
-		string finalS = s1.Replace(c, c1);
-		int i = tkAnimation.CurrentFrame;
+		string animationToPlay = currentAnimation.Replace(updateToReplace, updatedText);
+		int currentFrame = tkAnimation.CurrentFrame;
 		
 		
 		
@@ -515,12 +515,12 @@ public class Tower : MonoBehaviour
 		
 		attackPoint1.localPosition = new Vector3(x, yLocalPositionUpgrades[upgradeLevel], z);
 		
-		tkAnimation.Play(finalS);
-		tkAnimation.PlayFromFrame(i);
+		tkAnimation.Play(animationToPlay);
+		tkAnimation.PlayFromFrame(currentFrame);
 		
 		
 		// Keeps an animator that was stopped before the swap stopped afterwards.
-		if(!b)
+		if(!playingAnimation)
 		{
 			tkAnimation.Stop();
 		}
